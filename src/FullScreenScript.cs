@@ -10,8 +10,8 @@ public class FullScreenScript : MonoBehaviour
     int originalScreenHeight;
 
     /// <summary>
-    /// On start the window fills the display's native resolution, windowed, showing the Minimise
-    /// button.
+    /// On start the window fills the display's native resolution in a full-screen window, showing
+    /// the Minimise button.
     /// </summary>
     private void Awake()
     {
@@ -20,9 +20,9 @@ public class FullScreenScript : MonoBehaviour
         int width = Display.main.systemWidth;
         int height = Display.main.systemHeight;
 
-        Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
         Screen.fullScreen = false;
         Screen.SetResolution(width, height, false);
+        Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
 
         Maximise.SetActive(false);
         Minimise.SetActive(true);
