@@ -7,7 +7,7 @@ using TMPro;
 using UnityEngine;
 
 /// <summary>
-/// The start: plays the engine's part for the scene named by the first argument, taking the user's
+/// The start: plays the engine's part for the scene that the first argument names, with the user's
 /// input from standard input, a line each.
 /// </summary>
 public static class Program
@@ -16,28 +16,26 @@ public static class Program
     {
         CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
         Scenes.Build(args.Length > 0 ? args[0] : "drawing");
-        // The window shows its first frame before the user can act on it.
         Player.Frame(0f);
         string line;
         while (!Player.HasQuit && (line = Console.ReadLine()) != null)
         {
-            string[] words = line.Split(' ', StringSplitOptions.RemoveEmptyEntries);
-            switch (words.FirstOrDefault())
+            string[] words = line.Split(' ');
+            if (words[0] == "mouse")
             {
-                case null:
-                    break;
-                case "mouse":
-                    Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
-                    break;
-                case "wait":
-                    Wait(float.Parse(words[1]));
-                    break;
-                case "show":
-                    Show();
-                    break;
-                default:
-                    Call(words[0], string.Join(" ", words.Skip(1)));
-                    break;
+                Input.mousePosition = new Vector3(float.Parse(words[1]), float.Parse(words[2]), 0);
+            }
+            else if (words[0] == "wait")
+            {
+                Wait(float.Parse(words[1]));
+            }
+            else if (words[0] == "show")
+            {
+                Show();
+            }
+            else
+            {
+                Call(words[0], string.Join(" ", words.Skip(1)));
             }
         }
     }
@@ -56,26 +54,11 @@ public static class Program
     // Object.Method [argument], as a UI button or an event trigger calls it.
     static void Call(string target, string argument)
     {
-        int dot = target.LastIndexOf('.');
-        GameObject gameObject = Player.Scene.FirstOrDefault(o => dot > 0 && o.name == target.Substring(0, dot));
-        foreach (Component component in gameObject?.GetComponents<Component>() ?? new Component[0])
-        {
-            MethodInfo method = component.GetType().GetMethod(target.Substring(dot + 1));
-            if (method != null)
-            {
-                try
-                {
-                    method.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { argument });
-                }
-                catch (TargetInvocationException e)
-                {
-                    // Logged and passed over, as the engine does with an event handler's exception.
-                    Console.WriteLine(e.InnerException);
-                }
-                return;
-            }
-        }
-        Console.WriteLine("No such object or method: " + target);
+        string[] names = target.Split('.');
+        GameObject gameObject = Player.Scene.FirstOrDefault(o => o.name == names[0]);
+        Component component = gameObject?.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetMethod(names.Last()) != null);
+        MethodInfo method = component?.GetType().GetMethod(names.Last());
+        method.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { argument });
     }
 
     static void Show()
@@ -85,12 +68,10 @@ public static class Program
             Console.WriteLine($"{gameObject.name} ({(gameObject.activeSelf ? "active" : "inactive")}) at {gameObject.transform.position}");
             foreach (Component component in gameObject.GetComponents<Component>().Where(c => !(c is Transform)))
             {
-                // The component's own public fields and properties, not those of every component.
-                var values = component.GetType().GetMembers(BindingFlags.Public | BindingFlags.Instance)
-                    .Where(m => m.DeclaringType.IsSubclassOf(typeof(Component)) && m.DeclaringType != typeof(MonoBehaviour))
-                    .Select(m => m is FieldInfo f ? $"{f.Name}={Format(f.GetValue(component))}"
-                        : m is PropertyInfo p ? $"{p.Name}={Format(p.GetValue(component))}" : null)
-                    .Where(value => value != null);
+                // The component's own public fields and properties, not those that every component has.
+                var values = component.GetType().GetMembers()
+                    .Where(m => m.MemberType is MemberTypes.Field or MemberTypes.Property && m.DeclaringType.IsSubclassOf(typeof(Component)) && m.DeclaringType != typeof(MonoBehaviour))
+                    .Select(m => m.Name + "=" + Format(m is FieldInfo f ? f.GetValue(component) : ((PropertyInfo)m).GetValue(component)));
                 Console.WriteLine($"  {component.GetType().Name}: {string.Join(", ", values)}");
                 if (component is TMP_Text text)
                 {

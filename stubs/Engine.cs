@@ -129,14 +129,9 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSeconds
+    public class WaitForSeconds(float seconds)
     {
-        internal readonly float seconds;
-
-        public WaitForSeconds(float seconds)
-        {
-            this.seconds = seconds;
-        }
+        internal readonly float seconds = seconds;
     }
 
     public class Transform : Component

@@ -6,27 +6,20 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest
+    public class UnityWebRequest(string url)
     {
         public enum Result
         {
             InProgress,
             Success,
             ConnectionError,
-            ProtocolError,
-            DataProcessingError
+            ProtocolError
         }
 
         static readonly HttpClient client = new HttpClient();
-        readonly string url;
         public DownloadHandler downloadHandler;
         public Result result { get; private set; }
         public string error { get; private set; }
-
-        UnityWebRequest(string url)
-        {
-            this.url = url;
-        }
 
         public static UnityWebRequest Get(string uri)
         {

@@ -6,7 +6,6 @@ namespace TMPro
 {
     public enum TMP_VertexDataUpdateFlags
     {
-        None = 0,
         Colors32 = 16
     }
 
