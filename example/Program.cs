@@ -58,7 +58,8 @@ public static class Program
         GameObject gameObject = Player.Scene.FirstOrDefault(o => o.name == names[0]);
         Component component = gameObject?.GetComponents<Component>().FirstOrDefault(c => c.GetType().GetMethod(names.Last()) != null);
         MethodInfo method = component?.GetType().GetMethod(names.Last());
-        method.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { argument });
+        method?.Invoke(component, method.GetParameters().Length == 0 ? null : new object[] { argument });
+        if (method == null) Console.WriteLine("No such object or method: " + target);
     }
 
     static void Show()
