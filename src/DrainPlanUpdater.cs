@@ -98,7 +98,7 @@ public class DrainPlanUpdater : MonoBehaviour
             foreach (Process proc in processes)
             {
                 proc.CloseMainWindow();
-                proc.WaitForExit();
+                if (!proc.WaitForExit(5000)) proc.Kill();
             }
         }
         catch (Exception e)
@@ -117,7 +117,7 @@ public class DrainPlanUpdater : MonoBehaviour
         const string zipFile = "temp_update.zip";
         string zipPath = Path.Combine(pathToDrainPlan, zipFile);
 
-        var req = UnityWebRequest.Get(url);
+        using var req = UnityWebRequest.Get(url);
         req.downloadHandler = new DownloadHandlerBuffer();
         var op = req.SendWebRequest();
 

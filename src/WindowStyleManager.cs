@@ -7,6 +7,6 @@ public class WindowStyleManager : MonoBehaviour
         Screen.SetResolution(600, 350, false);
         Application.targetFrameRate = 60;
         QualitySettings.antiAliasing = 4;
-        Screen.fullScreenMode = FullScreenMode.FullScreenWindow;
+        Screen.fullScreenMode = FullScreenMode.Windowed;
     }
 }

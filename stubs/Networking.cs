@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 
 namespace UnityEngine.Networking
 {
-    public class UnityWebRequest(string url)
+    public class UnityWebRequest(string url) : IDisposable
     {
         public enum Result
         {
@@ -24,6 +24,11 @@ namespace UnityEngine.Networking
         public static UnityWebRequest Get(string uri)
         {
             return new UnityWebRequest(uri);
+        }
+
+        public void Dispose()
+        {
+            downloadHandler = null;
         }
 
         public UnityWebRequestAsyncOperation SendWebRequest()

@@ -61,9 +61,8 @@ public class UpdaterTests : IDisposable
         using Process process = Process.Start(start);
         process.StandardInput.Write("wait 4\nshow\n");
         process.StandardInput.Close();
-        string output = process.StandardOutput.ReadToEnd();
-        Assert.True(process.WaitForExit(10000));
-        return output;
+        Assert.True(process.WaitForExit(20000));
+        return process.StandardOutput.ReadToEnd();
     }
 
     [Fact]
@@ -77,6 +76,10 @@ public class UpdaterTests : IDisposable
         Directory.CreateDirectory(Path.Combine(App, "Contents", "MacOS"));
         File.WriteAllText(Path.Combine(App, "Contents", "MacOS", "DrainPlan"), $"#!/bin/sh\ntouch '{root}/started'\n");
 
+        // A running app that ignores the close request.
+        File.Copy("/bin/sleep", Path.Combine(root, "DrainPlan"));
+        using Process running = Process.Start(Path.Combine(root, "DrainPlan"), "600");
+
         string output = RunUpdater("1.2", link + "update.zip");
 
         Assert.Equal("new", File.ReadAllText(Path.Combine(App, "readme.txt")));
@@ -85,6 +88,7 @@ public class UpdaterTests : IDisposable
         // Application.Quit ended the program before its input's show.
         Assert.DoesNotContain("Screen", output);
         Assert.True(SpinWait.SpinUntil(() => File.Exists(Path.Combine(root, "started")), 5000));
+        Assert.True(running.HasExited);
     }
 
     [Fact]
@@ -93,7 +97,7 @@ public class UpdaterTests : IDisposable
         string output = RunUpdater();
         Assert.Contains("text=\"Unable to update\"", output);
         Assert.Contains("Update information missing.", output);
-        Assert.Contains("Screen 600x350 FullScreenWindow, Application targetFrameRate 60, QualitySettings antiAliasing 4", output);
+        Assert.Contains("Screen 600x350 Windowed, Application targetFrameRate 60, QualitySettings antiAliasing 4", output);
     }
 
     [Fact]
