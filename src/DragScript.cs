@@ -80,7 +80,7 @@ public class DragScript : MonoBehaviour
         areaBounds = GetWorldBounds(areaRectTransform);
         // Offset keeps the grab point fixed under the cursor, e.g. a pivot at (100,50) grabbed at
         // (120,60) gives (-20,-10).
-        if (!isDragging) offset = (Vector3)(gameObject.transform.position - mousePos);
+        if (!isDragging) offset = gameObject.transform.position - mousePos;
     }
     private Rect GetWorldBounds(RectTransform rectTransform)
     {
