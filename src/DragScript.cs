@@ -13,7 +13,7 @@ public class DragScript : MonoBehaviour
     public GameObject Area;
     private Rect thisBounds;
     private Rect areaBounds;
-    private RectTransform thisrect;
+    private RectTransform thisRectTransform;
     private RectTransform areaRectTransform;
 
     private Vector3 mousePos;
@@ -24,7 +24,7 @@ public class DragScript : MonoBehaviour
     public void Start()
     {
         areaRectTransform = Area.GetComponent<RectTransform>();
-        thisrect = GetComponent<RectTransform>();
+        thisRectTransform = GetComponent<RectTransform>();
 
         CalculateBounds();
 
@@ -64,19 +64,19 @@ public class DragScript : MonoBehaviour
         }
         // Bounds are refreshed only when either transform has moved or resized; the flags are then
         // cleared so this runs once per change.
-        if (areaRectTransform.hasChanged || thisrect.hasChanged)
+        if (areaRectTransform.hasChanged || thisRectTransform.hasChanged)
         {
             CalculateBounds();
 
             areaRectTransform.hasChanged = false;
-            thisrect.hasChanged = false;
+            thisRectTransform.hasChanged = false;
         }
 
     }
 
     private void CalculateBounds()
     {
-        thisBounds = GetWorldBounds(thisrect);
+        thisBounds = GetWorldBounds(thisRectTransform);
         areaBounds = GetWorldBounds(areaRectTransform);
         // Offset keeps the grab point fixed under the cursor, e.g. a pivot at (100,50) grabbed at
         // (120,60) gives (-20,-10).
